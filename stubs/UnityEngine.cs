@@ -214,16 +214,25 @@ namespace UnityEngine
                     foreach (Component component in gameObject.components)
                         if (component is MonoBehaviour behaviour)
                             behaviours.Add(behaviour);
-            foreach (string message in new[] { "Start", "FixedUpdate", "Update" })
+            foreach (MonoBehaviour behaviour in behaviours)
+                if (Live(behaviour) && !behaviour.started)
+                {
+                    behaviour.started = true;
+                    Send(behaviour, "Start");
+                }
+            foreach (string message in new[] { "FixedUpdate", "Update" })
                 foreach (MonoBehaviour behaviour in behaviours)
-                    if (behaviour.gameObject.inScene && behaviour.gameObject.activeSelf && (message != "Start" || !behaviour.started))
-                    {
-                        behaviour.started = true;
+                    if (Live(behaviour))
                         Send(behaviour, message);
-                    }
             foreach (Coroutine coroutine in due)
                 if (Time.time >= coroutine.resumeAt)
                     Step(coroutine);
+        }
+
+        // not destroyed or switched off since the frame began
+        static bool Live(MonoBehaviour behaviour)
+        {
+            return behaviour.gameObject.inScene && behaviour.gameObject.activeSelf;
         }
 
         internal static void Step(Coroutine coroutine)
