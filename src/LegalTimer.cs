@@ -106,6 +106,10 @@ public class LegalTimer : MonoBehaviour
 			d1 = d3;
 		}
 
+		// Borrows a day when the later time of day is earlier; the hours come from the time span.
+		if (d1.TimeOfDay < d2.TimeOfDay)
+			d1 = d1.AddDays(-1);
+
 		months = (12 * (d1.Year - d2.Year)) + (d1.Month - d2.Month);
 
 		// Borrows a month when the later day number is smaller; for example, from Jan 30 to Mar 5

@@ -26,6 +26,8 @@ public class LegalTimerTests : SceneTest
         Assert.Equal((0, 1, 6), (years, months, days));
         timer.TimeSpanToDate(new DateTime(2027, 3, 5), new DateTime(2025, 1, 30), out years, out months, out days);
         Assert.Equal((2, 1, 6), (years, months, days));
+        timer.TimeSpanToDate(new DateTime(2025, 1, 30, 10, 0, 0), new DateTime(2025, 3, 5), out years, out months, out days);
+        Assert.Equal((0, 1, 5), (years, months, days));
     }
 
     [Fact]
