@@ -90,7 +90,7 @@ public class LegalTimer : MonoBehaviour
         string seconds = aTime.Seconds.ToString();
 
         // format output
-		string ret = years.ToString() + " Years, " + months.ToString() + " Months, " + days.ToString() + " Days, \n" + hours.ToString() + " Hours, " + minutes.ToString() + " Minutes, " + seconds.ToString() + " Seconds";
+		string ret = years.ToString() + " Years, " + months.ToString() + " Months, " + days.ToString() + " Days, \n" + hours + " Hours, " + minutes + " Minutes, " + seconds + " Seconds";
 
 		return ret;
 	}
